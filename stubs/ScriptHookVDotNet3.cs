@@ -1,0 +1,111 @@
+// Stand-in for the game and its script host: the members the script calls, a game clock, and a host
+// that loads a script dll, creates its scripts and raises their Tick and KeyDown events each frame.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using GTA.Native;
+
+namespace GTA
+{
+    public abstract class Script
+    {
+        public event EventHandler Tick;
+        public event KeyEventHandler KeyDown;
+
+        public void RaiseTick() => Tick?.Invoke(this, EventArgs.Empty);
+
+        public void RaiseKeyDown(Keys key) => KeyDown?.Invoke(this, new KeyEventArgs(key));
+    }
+
+    public class ScriptSettings
+    {
+        private string path;
+        private readonly Dictionary<(string, string), string> values = new Dictionary<(string, string), string>();
+
+        public static ScriptSettings Load(string path)
+        {
+            var settings = new ScriptSettings { path = path.Replace('\\', Path.DirectorySeparatorChar) };
+            string section = "";
+            foreach (string line in File.Exists(settings.path) ? File.ReadAllLines(settings.path) : new string[0])
+            {
+                string[] pair = line.Trim().Split(new[] { '=' }, 2);
+                if (line.Trim().StartsWith("[")) section = line.Trim().Trim('[', ']');
+                else if (pair.Length == 2) settings.values[(section, pair[0].Trim())] = pair[1].Trim();
+            }
+            return settings;
+        }
+
+        public T GetValue<T>(string section, string name, T defaultValue)
+        {
+            try
+            {
+                return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(values[(section, name)]);
+            }
+            catch (Exception)
+            {
+                values[(section, name)] = Convert.ToString(defaultValue, CultureInfo.InvariantCulture);
+                return defaultValue;
+            }
+        }
+
+        public bool Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
+            File.WriteAllLines(path, values.GroupBy(value => value.Key.Item1)
+                .SelectMany(section => section.Select(value => $"{value.Key.Item2}={value.Value}").Prepend($"[{section.Key}]")));
+            return true;
+        }
+    }
+
+    internal static class Host
+    {
+        private static void Main(string[] args)
+        {
+            var scripts = Assembly.LoadFrom(args[0]).GetTypes().Where(type => type.IsSubclassOf(typeof(Script)) && !type.IsAbstract)
+                .Select(type => (Script)Activator.CreateInstance(type)).ToList();
+            for (int frame = 1; ; frame++)
+            {
+                while (Console.KeyAvailable)
+                {
+                    var key = (Keys)Console.ReadKey(true).Key;
+                    scripts.ForEach(script => script.RaiseKeyDown(key));
+                }
+                scripts.ForEach(script => script.RaiseTick());
+                if (frame % 60 == 0) Console.WriteLine("{0:00}:{1:00}:{2:00}", Function.Call<int>(Hash.GET_CLOCK_HOURS),
+                    Function.Call<int>(Hash.GET_CLOCK_MINUTES), Function.Call<int>(Hash.GET_CLOCK_SECONDS));
+                Thread.Sleep(16);
+            }
+        }
+    }
+}
+
+namespace GTA.Native
+{
+    public enum Hash { SET_CLOCK_TIME, GET_CLOCK_HOURS, GET_CLOCK_MINUTES, GET_CLOCK_SECONDS }
+
+    public static class Function
+    {
+        private static readonly int[] clock = new int[3];
+
+        public static void Call(Hash hash, params int[] arguments)
+        {
+            if (hash == Hash.SET_CLOCK_TIME) arguments.CopyTo(clock, 0);
+        }
+
+        public static T Call<T>(Hash hash) => (T)(object)clock[hash - Hash.GET_CLOCK_HOURS];
+    }
+}
+
+namespace GTA.UI
+{
+    public static class Notification
+    {
+        public static void PostTicker(string message, bool isImportant, bool cacheMessage) => Console.WriteLine(message);
+    }
+}
