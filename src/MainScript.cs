@@ -49,8 +49,9 @@ namespace RealTimeClock
             }
             else
             {
-                // Custom speed logic
-                if ((systemTime - lastGameMinuteUpdate).TotalSeconds >= (secondsPerGameMinute / 60.0))
+                // Custom speed logic: add every game second that is due since the last update
+                int due = (int)((systemTime - lastGameMinuteUpdate).TotalSeconds / (secondsPerGameMinute / 60.0));
+                for (int i = 0; i < due; i++)
                 {
                     // Add one game second
                     int h = Function.Call<int>(Hash.GET_CLOCK_HOURS);
@@ -70,11 +71,9 @@ namespace RealTimeClock
                     }
 
                     Function.Call(Hash.SET_CLOCK_TIME, h, m, s);
-                    // Resetting to now rather than adding the interval drops any overshoot, and at
-                    // most one second is added per tick. Slow ticks therefore make the clock lag
-                    // the configured pace.
-                    lastGameMinuteUpdate = systemTime;
                 }
+                // Move on by the intervals used, so that the overshoot counts towards the next tick
+                lastGameMinuteUpdate = lastGameMinuteUpdate.AddTicks((long)(due * secondsPerGameMinute / 60.0 * TimeSpan.TicksPerSecond));
             }
         }
 
@@ -82,9 +81,8 @@ namespace RealTimeClock
         {
             if (e.KeyCode == Keys.F7)
             {
-                // While disabled the timestamp goes stale, so the first tick after re-enabling
-                // steps at once.
                 isEnabled = !isEnabled;
+                lastGameMinuteUpdate = DateTime.Now;
                 string status = isEnabled ? "Enabled" : "Disabled";
                 Notification.PostTicker($"Real Time Clock: {status}", true, true);
             }
