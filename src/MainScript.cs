@@ -72,7 +72,7 @@ namespace RealTimeClock
 
                     Function.Call(Hash.SET_CLOCK_TIME, h, m, s);
                 }
-                // Move on by the intervals used, so that the overshoot counts towards the next tick
+                // Move on by the intervals used, so the overshoot is kept
                 lastGameMinuteUpdate = lastGameMinuteUpdate.AddTicks((long)(due * secondsPerGameMinute / 60.0 * TimeSpan.TicksPerSecond));
             }
         }

@@ -1,8 +1,6 @@
-// Stand-in for the game and its script host: the members the script calls, a game clock, and a host
-// that loads a script dll, creates its scripts and raises their Tick and KeyDown events each frame.
+// Stand-in for the game and its script host: the members the script calls, a clock and a host.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -35,7 +33,7 @@ namespace GTA
             foreach (string line in File.Exists(settings.path) ? File.ReadAllLines(settings.path) : new string[0])
             {
                 string[] pair = line.Trim().Split(new[] { '=' }, 2);
-                if (line.Trim().StartsWith("[")) section = line.Trim().Trim('[', ']');
+                if (line.StartsWith("[")) section = line.Trim().Trim('[', ']');
                 else if (pair.Length == 2) settings.values[(section, pair[0].Trim())] = pair[1].Trim();
             }
             return settings;
@@ -45,7 +43,7 @@ namespace GTA
         {
             try
             {
-                return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(values[(section, name)]);
+                return (T)Convert.ChangeType(values[(section, name)], typeof(T), CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
@@ -57,8 +55,7 @@ namespace GTA
         public bool Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
-            File.WriteAllLines(path, values.GroupBy(value => value.Key.Item1)
-                .SelectMany(section => section.Select(value => $"{value.Key.Item2}={value.Value}").Prepend($"[{section.Key}]")));
+            File.WriteAllLines(path, values.GroupBy(v => v.Key.Item1).SelectMany(g => g.Select(v => $"{v.Key.Item2}={v.Value}").Prepend($"[{g.Key}]")));
             return true;
         }
     }
