@@ -32,7 +32,7 @@ namespace GTA
             string section = "";
             foreach (string line in File.Exists(settings.path) ? File.ReadAllLines(settings.path) : new string[0])
             {
-                string[] pair = line.Trim().Split(new[] { '=' }, 2);
+                string[] pair = line.Split(new[] { '=' }, 2);
                 if (line.StartsWith("[")) section = line.Trim().Trim('[', ']');
                 else if (pair.Length == 2) settings.values[(section, pair[0].Trim())] = pair[1].Trim();
             }
@@ -45,18 +45,17 @@ namespace GTA
             {
                 return (T)Convert.ChangeType(values[(section, name)], typeof(T), CultureInfo.InvariantCulture);
             }
-            catch (Exception)
+            catch
             {
                 values[(section, name)] = Convert.ToString(defaultValue, CultureInfo.InvariantCulture);
                 return defaultValue;
             }
         }
 
-        public bool Save()
+        public void Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
             File.WriteAllLines(path, values.GroupBy(v => v.Key.Item1).SelectMany(g => g.Select(v => $"{v.Key.Item2}={v.Value}").Prepend($"[{g.Key}]")));
-            return true;
         }
     }
 
@@ -73,9 +72,9 @@ namespace GTA
                     var key = (Keys)Console.ReadKey(true).Key;
                     scripts.ForEach(script => script.RaiseKeyDown(key));
                 }
+                Function.RunClock();
                 scripts.ForEach(script => script.RaiseTick());
-                if (frame % 60 == 0) Console.WriteLine("{0:00}:{1:00}:{2:00}", Function.Call<int>(Hash.GET_CLOCK_HOURS),
-                    Function.Call<int>(Hash.GET_CLOCK_MINUTES), Function.Call<int>(Hash.GET_CLOCK_SECONDS));
+                if (frame % 60 == 0) Console.WriteLine(Function.Clock.ToString(@"hh\:mm\:ss"));
                 Thread.Sleep(16);
             }
         }
@@ -84,18 +83,23 @@ namespace GTA
 
 namespace GTA.Native
 {
-    public enum Hash { SET_CLOCK_TIME, GET_CLOCK_HOURS, GET_CLOCK_MINUTES, GET_CLOCK_SECONDS }
+    public enum Hash { SET_CLOCK_TIME, GET_CLOCK_HOURS, GET_CLOCK_MINUTES, GET_CLOCK_SECONDS, PAUSE_CLOCK }
 
     public static class Function
     {
-        private static readonly int[] clock = new int[3];
+        // The game clock: it runs a second a frame unless paused
+        public static TimeSpan Clock;
+        private static bool paused;
 
-        public static void Call(Hash hash, params int[] arguments)
+        public static TimeSpan RunClock() => Clock += TimeSpan.FromSeconds(paused ? 0 : 1);
+
+        public static void Call(Hash hash, params object[] arguments)
         {
-            if (hash == Hash.SET_CLOCK_TIME) arguments.CopyTo(clock, 0);
+            if (hash == Hash.SET_CLOCK_TIME) Clock = new TimeSpan((int)arguments[0], (int)arguments[1], (int)arguments[2]);
+            else paused = (bool)arguments[0];
         }
 
-        public static T Call<T>(Hash hash) => (T)(object)clock[hash - Hash.GET_CLOCK_HOURS];
+        public static T Call<T>(Hash hash) => (T)(object)new[] { Clock.Hours, Clock.Minutes, Clock.Seconds }[hash - Hash.GET_CLOCK_HOURS];
     }
 }
 

@@ -17,14 +17,11 @@ public class MainScriptTests
         return new MainScript();
     }
 
-    private static TimeSpan Clock() => new TimeSpan(Function.Call<int>(Hash.GET_CLOCK_HOURS),
-        Function.Call<int>(Hash.GET_CLOCK_MINUTES), Function.Call<int>(Hash.GET_CLOCK_SECONDS));
-
     [Fact]
     public void NoSettingsFileCopiesTheSystemTimeAndWritesIt()
     {
         Start(null, 0).RaiseTick();
-        Assert.InRange((DateTime.Now.TimeOfDay - Clock()).TotalSeconds, 0, 1);
+        Assert.InRange((DateTime.Now.TimeOfDay - Function.Clock).TotalSeconds, 0, 1);
         Assert.Contains("Enabled=True\nSecondsPerGameMinute=60", File.ReadAllText("scripts/RealTimeClock.ini"));
     }
 
@@ -34,14 +31,14 @@ public class MainScriptTests
         var script = Start("SecondsPerGameMinute=1.2", 23);
         Thread.Sleep(100);
         script.RaiseTick();
-        Assert.InRange(Clock(), TimeSpan.FromSeconds(3), TimeSpan.FromSeconds(59));
+        Assert.InRange(Function.Clock, TimeSpan.FromSeconds(3), TimeSpan.FromSeconds(59));
     }
 
     [Fact]
     public void DisabledLeavesTheClockAlone()
     {
         Start("Enabled=false", 1).RaiseTick();
-        Assert.Equal(new TimeSpan(1, 59, 58), Clock());
+        Assert.Equal(new TimeSpan(1, 59, 58), Function.Clock);
     }
 
     [Fact]
@@ -55,7 +52,7 @@ public class MainScriptTests
         script.RaiseTick();
         script.RaiseKeyDown(Keys.F7);
         script.RaiseTick();
-        Assert.Equal(new TimeSpan(12, 59, 58), Clock());
+        Assert.Equal(new TimeSpan(12, 59, 58), Function.Clock);
         Assert.Equal("Real Time Clock: Disabled\nReal Time Clock: Enabled\n", ticker.ToString());
     }
 }
