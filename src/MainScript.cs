@@ -49,7 +49,8 @@ namespace RealTimeClock
             }
             else
             {
-                // Custom speed logic: add every game second that is due since the last update
+                // Custom speed logic
+                Function.Call(Hash.PAUSE_CLOCK, true);
                 int due = (int)((systemTime - lastGameMinuteUpdate).TotalSeconds / (secondsPerGameMinute / 60.0));
                 for (int i = 0; i < due; i++)
                 {
@@ -83,6 +84,7 @@ namespace RealTimeClock
             {
                 isEnabled = !isEnabled;
                 lastGameMinuteUpdate = DateTime.Now;
+                Function.Call(Hash.PAUSE_CLOCK, false);
                 string status = isEnabled ? "Enabled" : "Disabled";
                 Notification.PostTicker($"Real Time Clock: {status}", true, true);
             }

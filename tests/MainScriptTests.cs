@@ -32,6 +32,7 @@ public class MainScriptTests
         Thread.Sleep(100);
         script.RaiseTick();
         Assert.InRange(Function.Clock, TimeSpan.FromSeconds(3), TimeSpan.FromSeconds(59));
+        Assert.Equal(Function.Clock, Function.RunClock());
     }
 
     [Fact]
