@@ -9,14 +9,14 @@ namespace RealTimeClock
     public class MainScript : Script
     {
         private ScriptSettings config;
-        private DateTime lastGameMinuteUpdate;
+        private DateTime lastClockUpdate;
         private bool isEnabled = true;
         private double secondsPerGameMinute = 60.0; // Default: 60 seconds (realtime)
 
         public MainScript()
         {
             LoadConfig();
-            lastGameMinuteUpdate = DateTime.Now;
+            lastClockUpdate = DateTime.Now;
             
             // Hook up the handlers for time sync and the toggle key
             Tick += OnTick;
@@ -51,7 +51,7 @@ namespace RealTimeClock
             {
                 // Custom speed logic
                 Function.Call(Hash.PAUSE_CLOCK, true);
-                int due = (int)((systemTime - lastGameMinuteUpdate).TotalSeconds / (secondsPerGameMinute / 60.0));
+                int due = (int)((systemTime - lastClockUpdate).TotalSeconds / (secondsPerGameMinute / 60.0));
                 for (int i = 0; i < due; i++)
                 {
                     // Add one game second
@@ -74,7 +74,7 @@ namespace RealTimeClock
                     Function.Call(Hash.SET_CLOCK_TIME, h, m, s);
                 }
                 // Move on by the intervals used, so the overshoot is kept
-                lastGameMinuteUpdate = lastGameMinuteUpdate.AddTicks((long)(due * secondsPerGameMinute / 60.0 * TimeSpan.TicksPerSecond));
+                lastClockUpdate = lastClockUpdate.AddTicks((long)(due * secondsPerGameMinute / 60.0 * TimeSpan.TicksPerSecond));
             }
         }
 
@@ -83,7 +83,7 @@ namespace RealTimeClock
             if (e.KeyCode == Keys.F7)
             {
                 isEnabled = !isEnabled;
-                lastGameMinuteUpdate = DateTime.Now;
+                lastClockUpdate = DateTime.Now;
                 Function.Call(Hash.PAUSE_CLOCK, false);
                 string status = isEnabled ? "Enabled" : "Disabled";
                 Notification.PostTicker($"Real Time Clock: {status}", true, true);
